@@ -9,7 +9,7 @@ using StorageModel.StorageRepository;
 
 using Utils;
 using Utils.Exceptions;
-using Utils.ErrorCodes;
+using static Utils.ErrorCodes;
 using Utils.Interfaces;
 
 namespace StorageManager

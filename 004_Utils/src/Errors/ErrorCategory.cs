@@ -1,0 +1,10 @@
+namespace Utils.Errors
+{
+    /// <summary>
+    /// Where an error comes from.
+    /// </summary>
+    public enum ErrorCategory
+    {
+        Optane,
+    }
+}

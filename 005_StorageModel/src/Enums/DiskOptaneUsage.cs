@@ -1,0 +1,12 @@
+namespace StorageModel.Enums
+{
+    /// <summary>
+    /// What a disk is to Optane memory.
+    /// </summary>
+    public enum DiskOptaneUsage
+    {
+        None,
+        Memory,
+        Boot,
+    }
+}

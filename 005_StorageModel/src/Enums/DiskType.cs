@@ -1,0 +1,11 @@
+namespace StorageModel.Enums
+{
+    public enum DiskType
+    {
+        PCIeSsd,
+        Das,
+        Ssd,
+        Sshd,
+        Hdd,
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace StorageModel
+{
+    public interface IStorageFactory<out T>
+    {
+        /// <summary>
+        /// Create the items from the current data
+        /// </summary>
+        IEnumerable<T> Create();
+    }
+}
