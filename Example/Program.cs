@@ -8,7 +8,7 @@ using Utils.Exceptions;
 namespace Example
 {
     /// <summary>
-    /// Console front end: runs each job of the back end from the command line.
+    /// Console front end: initializes the back end, shows its data and enables, disables or reboots.
     /// </summary>
     public static class Program
     {
