@@ -53,15 +53,15 @@ namespace StorageManager
                 // Get folder of main program assembly.
                 string folderPath = Path.GetDirectoryName(AssemblyHelper.Instance.AssemblyLocation);
                 if (folderPath == null)
-                    throw new UIException(UIErrorCode.kNullFolderPBPInMW, (string)null);
+                    throw new UIException(UIErrorCode.kNullFolderPBPInMW, null);
 
                 // Create MEF catalog.
                 DirectoryCatalog catalog;
                 ISystemDataRepository dataRepository;
 
                 // Get folder holding the provider.
-                string usingMockFolder = Path.GetDirectoryName(AssemblyHelper.Instance.AssemblyLocation);
-                if (String.IsNullOrEmpty(usingMockFolder))
+                string providerFolder = Path.GetDirectoryName(AssemblyHelper.Instance.AssemblyLocation);
+                if (String.IsNullOrEmpty(providerFolder))
                 {
                     throw new UIException(UIErrorCode.kNullMockClientFolder,
                         String.Format("Directory of {0} does not exist to get path to provider",
@@ -71,13 +71,13 @@ namespace StorageManager
                 if (usingMock)
                 {
                     // Use Mock Provider.
-                    string mockClientFilePath = Path.Combine(usingMockFolder, MOCK_CLIENT_DLL_FILE_NAME);
+                    string mockClientFilePath = Path.Combine(providerFolder, MOCK_CLIENT_DLL_FILE_NAME);
                     if (!File.Exists(mockClientFilePath))
                         throw new UIException(UIErrorCode.kNullMockProvider, String.Format("File {0} does not exist.", mockClientFilePath));
 
                     // Verify the mock status files.
                     if (mockReadStatusFileName == null)
-                        throw new UIException(UIErrorCode.kInvalidXMLFile, (string)null);
+                        throw new UIException(UIErrorCode.kInvalidXMLFile, null);
 
                     catalog = new DirectoryCatalog(folderPath, MOCK_CLIENT_DLL_FILE_NAME);
                     dataRepository = new XmlSystemDataRepository(mockReadStatusFileName);
@@ -85,7 +85,7 @@ namespace StorageManager
                 else
                 {
                     // Use Middleware Provider
-                    string middlewareClientFilePath = Path.Combine(usingMockFolder, MW_CLIENT_DLL_FILE_NAME);
+                    string middlewareClientFilePath = Path.Combine(providerFolder, MW_CLIENT_DLL_FILE_NAME);
                     if (!File.Exists(middlewareClientFilePath))
                         throw new UIException(UIErrorCode.kNullMWProvider, String.Format("File {0} does not exist.", middlewareClientFilePath));
 
@@ -99,9 +99,9 @@ namespace StorageManager
                 // Regular composition of parts (including optane controller).
                 container.ComposeParts(this);
                 if (DataProvider == null)
-                    throw new UIException(UIErrorCode.kNullDataProviderInMW, (string)null);
+                    throw new UIException(UIErrorCode.kNullDataProviderInMW, null);
                 if (OptaneController == null)
-                    throw new UIException(UIErrorCode.kNullOptaneControllerInMW, (string)null);
+                    throw new UIException(UIErrorCode.kNullOptaneControllerInMW, null);
 
                 SystemDataManager.Instance.InitializeSystemData(DataProvider);
                 DataProvider.SetFactories();
@@ -118,7 +118,7 @@ namespace StorageManager
             }
             catch (System.Exception ex)
             {
-                UIException outex = new UIException(UIErrorCode.kSystemExceptionInMW, ex, (string)null);
+                UIException outex = new UIException(UIErrorCode.kSystemExceptionInMW, ex, null);
                 ProviderInitializingError?.Invoke(this, outex);
                 throw outex;
             }
