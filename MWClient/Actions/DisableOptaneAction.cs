@@ -19,12 +19,11 @@ namespace MWClient.Actions
         }
         protected override Dictionary<string, object> CreateParametersDictionary()
         {
-            var result = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {"name", Enum.GetName(ActionName.GetType(), ActionName)},
                 {"NgsaControllerHandle", ControllerId},
             };
-            return result;
         }
 
         protected override UpdateReasonDomain ActionName

@@ -35,14 +35,13 @@ namespace MWClient.Actions
         }
         protected override Dictionary<string, object> CreateParametersDictionary()
         {
-            var result = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {"name", Enum.GetName(ActionName.GetType(), ActionName)},
                 {"isseparationsafe", IsSeparationSafe},
                 {"fastdiskID", FastDiskId},
                 {"slowdiskID", SlowDiskId}
             };
-            return result;
         }
     }
 }

@@ -30,8 +30,7 @@ namespace MWClient.Factories
                         optaneStatus.IsSupported_Feature, optaneStatus.IsSupported_OS, optaneStatus.IsSupported_PCH);
 
                 var currentProgres = CalculateCurrentProgres(optaneStatus);                
-                var controller = optaneStatus.Controller;
-                var matchingNvc = nvcCollection.FirstOrDefault(n => n.Controller == controller);                
+                var matchingNvc = nvcCollection.FirstOrDefault(n => n.Controller == optaneStatus.Controller);                
 
                 var optaneStatusToAdd = new OptaneStatus(optaneStatus.ConcatenatedVolumeID,
                     optaneStatus.OperationStatus, currentProgres, optaneStatus.VolumeConcatState,
